@@ -49,21 +49,17 @@ public static class Host
 		var gui = GameObject.Find("Canvas")?.GetComponent<GameGUI>();
 		string command = words.FirstOrDefault();
 		if (command == null) return;
-		if (words.Length == 1 && (command == "left" || command == "right")) Tap(command == "right");
-		else if (words.Length == 1 && buttons.TryGetValue(command, out var press) && gui != null) press(gui);
-		else if (words.Length == 1 && (command == "a" || command == "esc")) Key(command == "a" ? KeyCode.A : KeyCode.Escape);
-		else if (command == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds) && seconds >= 0)
-		{
-			Frames(seconds);
-			Console.WriteLine(View());
-			return;
-		}
-		else
+		bool single = words.Length == 1;
+		float seconds = 0.2f;
+		if (single && (command == "left" || command == "right")) Tap(command == "right");
+		else if (single && buttons.TryGetValue(command, out var press) && gui != null) press(gui);
+		else if (single && (command == "a" || command == "esc")) Key(command == "a" ? KeyCode.A : KeyCode.Escape);
+		else if (!(command == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0))
 		{
 			Console.WriteLine(Commands);
 			return;
 		}
-		Frames(0.2f);
+		Frames(seconds);
 		Console.WriteLine(View());
 	}
 

@@ -257,8 +257,8 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime;
 			Time.time = (float)now;
 
-			Triggers();
 			var live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList();
+			Triggers(live.OfType<BoxCollider2D>().ToList());
 			foreach (var c in live)
 				if (!c.started && c.gameObject.activeInHierarchy) { c.started = true; Send(c, "Start"); }
 			foreach (var c in live)
@@ -277,9 +277,8 @@ namespace UnityEngine
 		}
 
 		// Sends OnTriggerEnter2D to both objects when two boxes begin to overlap.
-		static void Triggers()
+		static void Triggers(List<BoxCollider2D> boxes)
 		{
-			var boxes = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<BoxCollider2D>().ToList();
 			var overlapping = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			for (int i = 0; i < boxes.Count; i++)
 				for (int j = i + 1; j < boxes.Count; j++)
