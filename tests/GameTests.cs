@@ -53,8 +53,6 @@ public class GameTests : IDisposable
 	static GameObject BranchAt(float y) =>
 		GameObject.FindGameObjectsWithTag("Branch").FirstOrDefault(b => Math.Abs(b.transform.position.y - y) < 0.1f);
 
-	static bool OnPlayerSide(GameObject branch) => branch.transform.position.x * Game.Player.position.x > 0;
-
 	// A chop away from a branch one step above the player, else on the player's side.
 	static void Chop()
 	{
@@ -67,6 +65,13 @@ public class GameTests : IDisposable
 	{
 		for (int i = 0; i < 600 && !seen(); i++) Chop();
 		Assert.True(seen());
+	}
+
+	// Chops until a branch one step above the player stands on the player's side, or the other.
+	static GameObject ChopUntilBranchAbove(bool onPlayerSide)
+	{
+		ChopUntil(() => BranchAt(-3f) is GameObject b && b.transform.position.x * Game.Player.position.x > 0 == onPlayerSide);
+		return BranchAt(-3f);
 	}
 
 	static void ChopToLevel(int level) => ChopUntil(() => Game.currentLevel >= level);
@@ -259,8 +264,7 @@ public class GameTests : IDisposable
 	public void Branches_EndTheRoundOnThePlayerOrUnderAnAlert()
 	{
 		Play();
-		ChopUntil(() => BranchAt(-3f) is GameObject b && !OnPlayerSide(b));
-		var branch = BranchAt(-3f);
+		var branch = ChopUntilBranchAbove(false);
 		bool left = branch.transform.position.x < 0;
 		Assert.True(left ? Game.leftAlert : Game.rightAlert);
 		Host.Tap(left);
@@ -273,14 +277,13 @@ public class GameTests : IDisposable
 		Assert.False(branch);
 		Assert.NotNull(GameObject.Find(left ? "Left Blast" : "Right Blast"));
 
-		ChopUntil(() => BranchAt(-3f) is GameObject b && !OnPlayerSide(b));
-		Host.Tap(BranchAt(-3f).transform.position.x > 0);
+		Host.Tap(ChopUntilBranchAbove(false).transform.position.x > 0);
 		Host.Frames(0.1f);
 		Assert.True(Game.gameOver);
 		Assert.Equal(0, Count("sound: hit"));
 
 		Run("wait 2", "play", "wait 0.2");
-		ChopUntil(() => BranchAt(-3f) is GameObject b && OnPlayerSide(b));
+		ChopUntilBranchAbove(true);
 		Host.Tap(Game.Player.position.x > 0);
 		Host.Frames(0.1f);
 		Assert.True(Game.gameOver);
@@ -342,7 +345,7 @@ public class GameTests : IDisposable
 		Assert.Equal(0, Game.currentLevel);
 		Run("wait 10");
 		Assert.False(Game.gameOver);
-		ChopUntil(() => BranchAt(-3f) is GameObject b && OnPlayerSide(b));
+		ChopUntilBranchAbove(true);
 		Host.Tap(Game.Player.position.x > 0);
 		Run("wait 2");
 		Assert.True(Game.gameOver);
@@ -411,7 +414,7 @@ public class GameTests : IDisposable
 		Assert.True(sprite.position == Game.Player.position + below);
 		Run("left");
 		Assert.True(sprite.position == Game.Player.position + below);
-		ChopUntil(() => BranchAt(-3f) is GameObject b && OnPlayerSide(b));
+		ChopUntilBranchAbove(true);
 		Assert.Equal(-Game.Player.position.x, sprite.position.x);
 
 		UntilGameOver();
