@@ -45,9 +45,11 @@ public class Branch : MonoBehaviour
 
 	public void StepDown()
 	{
-		// Each input moves the branch one fixed 2.8 unit slot lower than where it is now.
-		float newY = transform.position.y - 2.8f;
-		newPos = new Vector3(transform.position.x, newY, transform.position.z);
+		// Each input moves the branch one fixed 2.8 unit slot lower than its target, or than where
+		// it is when it is not moving.
+		Vector3 from = moveNow ? newPos : transform.position;
+		float newY = from.y - 2.8f;
+		newPos = new Vector3(from.x, newY, from.z);
 
 		// After game over the target is still updated but the branch no longer moves.
 		if(Singleton<GameManager>.Instance.gameOver == false)

@@ -353,9 +353,11 @@ public class GameGUI : MonoBehaviour
 
 		else
 		{
-			// The reject sound plays even when audio is muted.
-			playAudioSource.clip = rejectAudioClip;
-			playAudioSource.Play();
+			if(Singleton<GameManager>.Instance.muteAllAudio == false)
+			{
+				playAudioSource.clip = rejectAudioClip;
+				playAudioSource.Play();
+			}
 		}
 	}
 

@@ -601,9 +601,11 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	/// <summary>
-	/// Moves the bottom block on top of the top block, so the 12 blocks cycle as a ring.
+	/// Moves the bottom block on top of the top block, so the 12 blocks cycle as a ring; a target it
+	/// is still moving to moves with it.
 	/// </summary>
 	public void RepositionPillarBlocks(){
+		Pillar[p1].GetComponent<Pillar>().newPos += Pillar[p2].GetChild(0).position - Pillar[p1].position;
 		Pillar[p1].position = Pillar[p2].GetChild(0).position;
 		
 		p1++;

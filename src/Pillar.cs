@@ -41,12 +41,13 @@ public class Pillar : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each chop lowers every block by 1.95 units; after game over, the target is recorded but no
-	/// movement starts.
+	/// Each chop lowers every block's target by 1.95 units; after game over, the target is recorded
+	/// but no movement starts.
 	/// </summary>
 	public void StepDown() {
-		float newYPos = transform.position.y - 1.95f;
-		newPos = new Vector3 (transform.position.x, newYPos, transform.position.z);
+		Vector3 from = moveNow ? newPos : transform.position;
+		float newYPos = from.y - 1.95f;
+		newPos = new Vector3 (from.x, newYPos, from.z);
 		
 		//jump
 		if (!Singleton<GameManager>.Instance.gameOver) {

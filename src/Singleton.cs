@@ -9,8 +9,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
 		
 		get{
 			if(_instance == null){
-				// _instance is set only in Awake, so this lookup's result is not stored here.
-				FindObjectOfType<T>();
+				_instance = FindObjectOfType<T>();
 			}
 			
 			if(_instance == null)
@@ -28,7 +27,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
 	{
 		// A second instance destroys itself, leaving the first as the one that persists across
 		// scene loads.
-		if(_instance == null ){
+		if(_instance == null || _instance == this){
 			_instance = this as T;
 			DontDestroyOnLoad (this.gameObject);
 		}else{

@@ -53,12 +53,12 @@ public class GameTests : IDisposable
 	static GameObject BranchAt(float y) =>
 		GameObject.FindGameObjectsWithTag("Branch").FirstOrDefault(b => Math.Abs(b.transform.position.y - y) < 0.1f);
 
-	// A chop away from a branch one step above the player, else on the player's side.
-	static void Chop()
+	// A chop away from a branch one step above the player, else on the player's side; then frames.
+	static void Chop(int frames = 6, float frameTime = 1 / 60f)
 	{
 		var branch = BranchAt(-3f);
 		Host.Tap(branch ? branch.transform.position.x < 0 : Game.Player.position.x > 0);
-		Host.Frames(0.1f);
+		for (int i = 0; i < frames; i++) Engine.Frame(frameTime);
 	}
 
 	static void ChopUntil(Func<bool> seen)
@@ -170,12 +170,21 @@ public class GameTests : IDisposable
 		Assert.Single(GameObject.FindGameObjectsWithTag("Branch"));
 		Run("right");
 		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Branch").Length);
+
+		// A chop 0.083 s later, while the branches still move, keeps them on their 2.8 unit steps.
+		Host.Tap(true);
+		for (int i = 0; i < 4; i++) Engine.Frame(1 / 60f);
+		Run("right");
+		Assert.Equal(-0.2f, branch.transform.position.y, 3);
 	}
 
 	[Fact]
 	public void Chops_KeepThePillarWholeAndSpawnBranchesOnBothSides()
 	{
 		Play();
+		// Chops 0.075 s apart at 120 frames a second reach the blocks while they still move.
+		Chop(7, 1 / 120f);
+		Chop(7, 1 / 120f);
 		var sides = new System.Collections.Generic.List<bool>();
 		for (int i = 0; i < 40; i++)
 		{
