@@ -76,7 +76,7 @@ public class GameGUI : MonoBehaviour
 			UpdateCurrentScoreGUI();
 			break;
 		case GameManager.GameState.menu:
-			HidegameGUI();
+			HideGameGUI();
 			break;
 		}
 	}
@@ -94,7 +94,7 @@ public class GameGUI : MonoBehaviour
 		currentScoreText.gameObject.SetActive(true);
 	}
 
-	void HidegameGUI()
+	void HideGameGUI()
 	{
 		meter.gameObject.SetActive(false);
 		currentScoreText.gameObject.SetActive(false);
@@ -183,8 +183,8 @@ public class GameGUI : MonoBehaviour
 				if(guiTransform.localPosition.x < 0f)
 				{
 					float newXPos = guiTransform.localPosition.x + 50f;
-					Vector3 fracDist = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
-					guiTransform.localPosition = fracDist;
+					Vector3 newPos = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
+					guiTransform.localPosition = newPos;
 					yield return 0;
 				}
 				else
@@ -201,8 +201,8 @@ public class GameGUI : MonoBehaviour
 				if(guiTransform.localPosition.x > 0f)
 				{
 					float newXPos = guiTransform.localPosition.x - 50f;
-					Vector3 fracDist = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
-					guiTransform.localPosition = fracDist;
+					Vector3 newPos = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
+					guiTransform.localPosition = newPos;
 					yield return 0;
 				}
 				else
@@ -237,8 +237,8 @@ public class GameGUI : MonoBehaviour
 				if(guiTransform.localPosition.x > -1100f)
 				{
 					float newXPos = guiTransform.localPosition.x - 50f;
-					Vector3 fracDist = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
-					guiTransform.localPosition = fracDist;
+					Vector3 newPos = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
+					guiTransform.localPosition = newPos;
 					yield return 0;
 				}
 
@@ -256,8 +256,8 @@ public class GameGUI : MonoBehaviour
 				if(guiTransform.localPosition.x < 1100f)
 				{
 					float newXPos = guiTransform.localPosition.x + 50f;
-					Vector3 fracDist = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
-					guiTransform.localPosition = fracDist;
+					Vector3 newPos = new Vector3(newXPos, guiTransform.localPosition.y, guiTransform.localPosition.z);
+					guiTransform.localPosition = newPos;
 					yield return 0;
 				}
 				else
@@ -272,9 +272,9 @@ public class GameGUI : MonoBehaviour
 		}
 	}
 
-	public void GUISetActive(bool bit)
+	public void GUISetActive(bool active)
 	{
-		panel1.gameObject.SetActive(bit);
+		panel1.gameObject.SetActive(active);
 	}
 
 	public void GameOverGUI()

@@ -7,7 +7,7 @@ using UnityEngine.Advertisements;
 
 /// <summary>
 /// Scene-wide game controller reached through Singleton&lt;GameManager&gt;.Instance;
-/// Repository.FirstMethod drives its setup order, starting with GameManagerAwake.
+/// Repository.SetupScene drives its setup order, starting with GameManagerAwake.
 /// </summary>
 public class GameManager : Singleton<GameManager>{
 	
@@ -46,11 +46,11 @@ public class GameManager : Singleton<GameManager>{
 	int clicks;
 	int levelClicksTracker;
 	int levelUpDegree;
-	int foo;
-	int bar;
-	int p1;
-	int p2;
-	int pLast;
+	int gameOverRuns;
+	int unlockCuePlays;
+	int bottomBlock;
+	int topBlock;
+	int lastBlock;
 	int animIterator;
 	int adIterator;
 	public int totalClicks;
@@ -78,14 +78,14 @@ public class GameManager : Singleton<GameManager>{
 	Vector3 helpPos;
 
 	Repository repo;
-	List<Transform> Pillar = new List<Transform>();
+	List<Transform> pillarBlocks = new List<Transform>();
 
 	[SerializeField]
 	Transform mainCam;
 	[SerializeField]
 	Transform player;
 	[SerializeField]
-	Transform playerFoo;
+	Transform playerInstance;
 	[SerializeField]
 	Transform pillarsSet;
 	[SerializeField]
@@ -113,7 +113,7 @@ public class GameManager : Singleton<GameManager>{
 
 	public Transform Player {
 		get {
-			return playerFoo;
+			return playerInstance;
 		}
 	}
 
@@ -125,15 +125,15 @@ public class GameManager : Singleton<GameManager>{
 		repo = GameObject.Find ("GameStarter").GetComponent<Repository> ();
 		mainCam = repo.mainCamera.transform;
 		
-		screenEndPoints = ScreenEdgesWorldCoods();
+		screenEndPoints = ScreenEdgesWorldCoords();
 		repo.BackgroundWallpaper.gameObject.SetActive (true);
 
 		// The pillar base sits 2 world units above the bottom screen edge, since screenEndPoints.y
 		// is the top edge.
-		float tempYPos = -screenEndPoints.y + 2;
-		pillarStartPos = new Vector3(0,tempYPos,0);
+		float pillarYPos = -screenEndPoints.y + 2;
+		pillarStartPos = new Vector3(0,pillarYPos,0);
 
-		playerStartPos = new Vector3(3.5f, tempYPos+1.4f, 0);
+		playerStartPos = new Vector3(3.5f, pillarYPos+1.4f, 0);
 		playerStartScale = new Vector3 (-1, 1, 1);
 		
 		helpStartPos = new Vector3 (playerStartPos.x, playerStartPos.y-2.2f, 0);
@@ -162,7 +162,7 @@ public class GameManager : Singleton<GameManager>{
 		clicks = 0;
 		levelClicksTracker = 0;
 		levelUpDegree = 20;
-		foo = 0;
+		gameOverRuns = 0;
 		animIterator = 0;
 		
 		currentScore = 0;
@@ -191,18 +191,18 @@ public class GameManager : Singleton<GameManager>{
 	public void ShowPlayer(){
 		repo = GameObject.Find ("GameStarter").GetComponent<Repository> ();
 
-		playerFoo = Instantiate(repo.players[0], playerStartPos, Quaternion.identity) as Transform;
-		playerFoo.gameObject.AddComponent<Chopper> ();
+		playerInstance = Instantiate(repo.players[0], playerStartPos, Quaternion.identity) as Transform;
+		playerInstance.gameObject.AddComponent<Chopper> ();
 
-		playerFoo.localScale = playerStartScale;
-		playerFoo.GetChild(0).transform.gameObject.SetActive(false);
+		playerInstance.localScale = playerStartScale;
+		playerInstance.GetChild(0).transform.gameObject.SetActive(false);
 
 		//player
-		playerFoo.GetComponent<Chopper>().chopAudio = repo.chopAudioClips[0];
-		playerFoo.GetComponent<Chopper>().deathAudio = repo.deathAudioClips[0];
-		playerFoo.GetComponent<Chopper>().hitAudio = repo.hitAudioClip;
+		playerInstance.GetComponent<Chopper>().chopAudio = repo.chopAudioClips[0];
+		playerInstance.GetComponent<Chopper>().deathAudio = repo.deathAudioClips[0];
+		playerInstance.GetComponent<Chopper>().hitAudio = repo.hitAudioClip;
 
-		playerAnimController = playerFoo.GetComponent<Animator>();
+		playerAnimController = playerInstance.GetComponent<Animator>();
 		if(help){
 			PutHelperCollider();
 		}
@@ -212,10 +212,10 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	public void PutHelperCollider(){
-		Vector3 colliderStartPos = new Vector3(playerFoo.position.x, playerFoo.position.y + 2, playerFoo.position.z);
-		Transform hollerColliderInstance = Instantiate(repo.helperCollider, colliderStartPos, Quaternion.identity) as Transform;
+		Vector3 colliderStartPos = new Vector3(playerInstance.position.x, playerInstance.position.y + 2, playerInstance.position.z);
+		Transform helperColliderInstance = Instantiate(repo.helperCollider, colliderStartPos, Quaternion.identity) as Transform;
 		
-		hollerColliderInstance.parent = playerFoo;
+		helperColliderInstance.parent = playerInstance;
 	}
 
 	/// <summary>
@@ -232,7 +232,7 @@ public class GameManager : Singleton<GameManager>{
 		Transform pillarBlockInstance = Instantiate(repo.pillarBlock, pillarStartPos, Quaternion.identity) as Transform;
 		pillarBlockInstance.gameObject.AddComponent<Pillar> ();
 
-		Pillar.Add (pillarBlockInstance);
+		pillarBlocks.Add (pillarBlockInstance);
 		pillarBlockInstance.SetParent(pillarSet.transform);
 
 		//Subsequent Blocks
@@ -242,14 +242,14 @@ public class GameManager : Singleton<GameManager>{
 			Transform instance = Instantiate(repo.pillarBlock, nextPos, Quaternion.identity) as Transform;
 			instance.gameObject.AddComponent<Pillar> ();
 
-			Pillar.Add (instance);
+			pillarBlocks.Add (instance);
 			instance.SetParent(pillarSet.transform);
 			nextPos = instance.GetChild(0).transform.position;
 		}
 
-		// p1 indexes the bottom block and p2 the top block; pLast is 11 for 12 blocks.
-		p1 = 0;
-		p2 = pLast = Pillar.Count-1;
+		// lastBlock is 11 for 12 blocks.
+		bottomBlock = 0;
+		topBlock = lastBlock = pillarBlocks.Count-1;
 	}
 
 	public void ShowGrass(){
@@ -262,12 +262,12 @@ public class GameManager : Singleton<GameManager>{
 			if (helperSpriteTransform)
 				Destroy(helperSpriteTransform.gameObject);
 
-			helpPos = new Vector3 (playerFoo.position.x, playerFoo.position.y-2.2f, playerFoo.position.z);
+			helpPos = new Vector3 (playerInstance.position.x, playerInstance.position.y-2.2f, playerInstance.position.z);
 			Transform helpSpriteInstance = Instantiate(repo.helperSprite, helpStartPos, Quaternion.identity) as Transform;
 			helpSpriteInstance.position = helpPos;
 
 			helperSpriteTransform = helpSpriteInstance;
-			helperSpriteTransform.SetParent(playerFoo);
+			helperSpriteTransform.SetParent(playerInstance);
 		}
 	}
 
@@ -310,7 +310,7 @@ public class GameManager : Singleton<GameManager>{
 	void Update () {
 		TrackEscapeKey();
 
-		// In menu state GameOverCall runs every frame, and its foo guard lets its body run only
+		// In menu state GameOverCall runs every frame, and its gameOverRuns guard lets its body run only
 		// once per round.
 		switch (gameState) {
 		case GameState.menu:
@@ -364,7 +364,7 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	public void HelperHitBranch(){
-		Vector3 repositionHelpSprite = new Vector3 (-playerFoo.position.x, playerFoo.position.y-2.2f, playerFoo.position.z);
+		Vector3 repositionHelpSprite = new Vector3 (-playerInstance.position.x, playerInstance.position.y-2.2f, playerInstance.position.z);
 		helperSpriteTransform.position = repositionHelpSprite;
 	}
 
@@ -418,8 +418,8 @@ public class GameManager : Singleton<GameManager>{
 		totalClicks++;
 	}
 
-	void AnimateMeter(bool foo){
-		repo.guiClass.AnimateMeter(foo);
+	void AnimateMeter(bool input){
+		repo.guiClass.AnimateMeter(input);
 	}
 
 	/// <summary>
@@ -465,16 +465,16 @@ public class GameManager : Singleton<GameManager>{
 
 	void TrackInGameUnlock(){
 		if (currentLevel > 24 && charactersLock[0]) {
-			// bar limits the unlock sound to one play; CheckUnlockables sets it back to 0 only
+			// unlockCuePlays limits the unlock sound to one play; CheckUnlockables sets it back to 0 only
 			// while the character is locked.
-			while(bar < 1){
+			while(unlockCuePlays < 1){
 				repo.guiClass.bgAudioSource.PlayOneShot(repo.unlockAudioClip, 1.0F);
-				bar++;
+				unlockCuePlays++;
 			}
 		}
 	}
 
-	public Vector2 ScreenEdgesWorldCoods() {
+	public Vector2 ScreenEdgesWorldCoords() {
 		Vector2 screenEdge;
 		screenEdge.x = mainCam.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(Screen.width,0,0)).x;
 		screenEdge.y = mainCam.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(0,Screen.height,0)).y;
@@ -486,15 +486,15 @@ public class GameManager : Singleton<GameManager>{
 		if (Time.time > lastTap) {
 			CertainAnimations();
 
-			Vector3 cood = GetMouseClickCood();
+			Vector3 clickCoords = GetMouseClickCoords();
 			// World x equals 0 exactly when no click happened this frame, so that case counts as
 			// no input.
-			if (cood.x > 0) {
+			if (clickCoords.x > 0) {
 				playerClick = ClickSide.right;
 				ReplacePlayerPosition(playerStartPos.x, -1f);
 				lastTap = Time.time + tapInterval;
 				return true;
-			} else if (cood.x < 0) {
+			} else if (clickCoords.x < 0) {
 				playerClick = ClickSide.left;
 				ReplacePlayerPosition(-playerStartPos.x, 1.0f);
 				lastTap = Time.time + tapInterval;
@@ -507,12 +507,12 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	void MaintainTapTextScale(){
-		if (helperSpriteTransform && helperSpriteTransform.parent == playerFoo) {
-			helperSpriteTransform.localScale = playerFoo.localScale;
+		if (helperSpriteTransform && helperSpriteTransform.parent == playerInstance) {
+			helperSpriteTransform.localScale = playerInstance.localScale;
 		}
 	}
 
-	Vector3 GetMouseClickCood() {
+	Vector3 GetMouseClickCoords() {
 		if(Input.GetMouseButtonDown(0))
 			return mainCam.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 		
@@ -605,26 +605,26 @@ public class GameManager : Singleton<GameManager>{
 	/// is still moving to moves with it.
 	/// </summary>
 	public void RepositionPillarBlocks(){
-		Pillar[p1].GetComponent<Pillar>().newPos += Pillar[p2].GetChild(0).position - Pillar[p1].position;
-		Pillar[p1].position = Pillar[p2].GetChild(0).position;
+		pillarBlocks[bottomBlock].GetComponent<Pillar>().newPos += pillarBlocks[topBlock].GetChild(0).position - pillarBlocks[bottomBlock].position;
+		pillarBlocks[bottomBlock].position = pillarBlocks[topBlock].GetChild(0).position;
 		
-		p1++;
-		p2++;
+		bottomBlock++;
+		topBlock++;
 		
-		if(p1 > pLast){
-			p1 = 0;
-		}else if(p2> pLast) {
-			p2 = 0;
+		if(bottomBlock > lastBlock){
+			bottomBlock = 0;
+		}else if(topBlock> lastBlock) {
+			topBlock = 0;
 		}
 	}
 
 	void BranchIt(){
 		// Gives -1 or 1, so branches spawn at x = ±1.5, just above the top screen edge.
 		int rando = Random.Range(0,2)*2-1;
-		float Lim = rando*1.5f;
+		float xPos = rando*1.5f;
 		
 		float yPos = screenEndPoints.y+1f;
-		Vector3 spawnPos = new Vector3(Lim, yPos, 0);
+		Vector3 spawnPos = new Vector3(xPos, yPos, 0);
 		
 		int branchIteration = Random.Range(0, 3);
 		Transform branch = Instantiate(repo.branches[branchIteration], spawnPos, Quaternion.identity) as Transform;
@@ -674,14 +674,14 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	public void ClearExistingPillar(){
-		Pillar.Clear();
+		pillarBlocks.Clear();
 		Destroy(pillarsSet.gameObject);
 	}
 
 	void GameOverCall(){
-		// foo is set to 0 only in InitializeGameSettings, so the game-over effects run once per
+		// gameOverRuns is set to 0 only in InitializeGameSettings, so the game-over effects run once per
 		// round.
-		while(foo < 1){
+		while(gameOverRuns < 1){
 			if(gameOver){
 				print ("Game Over");
 
@@ -694,13 +694,13 @@ public class GameManager : Singleton<GameManager>{
 				CompareHighScores();
 				
 				//Ads
-				TrackAdsDsiplay();
+				TrackAdsDisplay();
 
 				repo.guiClass.UpdateScoresGUI();
 				repo.guiClass.GameOverGUI();
 			}
 			
-			foo++;
+			gameOverRuns++;
 		}
 	}
 
@@ -718,7 +718,7 @@ public class GameManager : Singleton<GameManager>{
 		}
 	}
 
-	void TrackAdsDsiplay(){
+	void TrackAdsDisplay(){
 		adIterator++;
 
 		// Sets showAd on the fourth game over, then starts counting again from zero.
@@ -731,19 +731,19 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	public void ReplaceCharacter(int index){
-		Destroy(playerFoo.transform.gameObject);
+		Destroy(playerInstance.transform.gameObject);
 
-		playerFoo = Instantiate(repo.players[index], playerStartPos, Quaternion.identity) as Transform;
+		playerInstance = Instantiate(repo.players[index], playerStartPos, Quaternion.identity) as Transform;
 
-		playerFoo.gameObject.AddComponent<Chopper> ();
+		playerInstance.gameObject.AddComponent<Chopper> ();
 
 		//player
-		playerFoo.GetComponent<Chopper>().chopAudio = repo.chopAudioClips[index];
-		playerFoo.GetComponent<Chopper>().deathAudio = repo.deathAudioClips[index];
-		playerFoo.GetComponent<Chopper>().hitAudio = repo.hitAudioClip;
+		playerInstance.GetComponent<Chopper>().chopAudio = repo.chopAudioClips[index];
+		playerInstance.GetComponent<Chopper>().deathAudio = repo.deathAudioClips[index];
+		playerInstance.GetComponent<Chopper>().hitAudio = repo.hitAudioClip;
 
-		playerFoo.GetChild(0).transform.gameObject.SetActive(false);
-		playerFoo.localScale = new Vector3(-1, 1, 1);
+		playerInstance.GetChild(0).transform.gameObject.SetActive(false);
+		playerInstance.localScale = new Vector3(-1, 1, 1);
 
 		ShowHelp();
 		if(help){
@@ -771,10 +771,10 @@ public class GameManager : Singleton<GameManager>{
 		CheckUnlockables();
 
 		if (charactersLock[cIndex]) {
-			Vector3 lockIconStartPos = new Vector3(playerFoo.position.x+1, playerFoo.position.y+1.5f, playerFoo.position.z);
-			Transform lockIconStartPosInstance = Instantiate(repo.lockIcon, lockIconStartPos, Quaternion.identity) as Transform;
+			Vector3 lockIconStartPos = new Vector3(playerInstance.position.x+1, playerInstance.position.y+1.5f, playerInstance.position.z);
+			Transform lockIconInstance = Instantiate(repo.lockIcon, lockIconStartPos, Quaternion.identity) as Transform;
 
-			lockIconStartPosInstance.parent = playerFoo.transform;
+			lockIconInstance.parent = playerInstance.transform;
 			canPlay = false;
 		} else if (!charactersLock[cIndex]) {
 			canPlay = true;
@@ -783,12 +783,12 @@ public class GameManager : Singleton<GameManager>{
 
 	/// <summary>
 	/// Must run before a round starts, because input and game-over code act on player, not
-	/// playerFoo.
+	/// playerInstance.
 	/// </summary>
 	public void AssignPlayerBeforePlay(){
-		player = playerFoo;
+		player = playerInstance;
 		playerAnimController = null;
-		playerAnimController = playerFoo.GetComponent<Animator>();
+		playerAnimController = playerInstance.GetComponent<Animator>();
 	}
 
 	public void CheckUnlockables(){
@@ -796,9 +796,9 @@ public class GameManager : Singleton<GameManager>{
 		charactersLock[0] = highScore < 500? true: false;
 
 		if (charactersLock [0]) {
-			bar = 0;
+			unlockCuePlays = 0;
 		}else{
-			bar = 1;
+			unlockCuePlays = 1;
 		}
 	}
 

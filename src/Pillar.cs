@@ -33,10 +33,10 @@ public class Pillar : MonoBehaviour {
 
 	void ClampPosition(){
 		
-		float getYPos = transform.position.y;
+		float yPos = transform.position.y;
 		// Keeps blocks within y of -9 to 20, including the block moved to the top.
-		getYPos = Mathf.Clamp (getYPos, -9f, 20f);
-		Vector3 pos = new Vector3 ( transform.position.x, getYPos, transform.position.z);
+		yPos = Mathf.Clamp (yPos, -9f, 20f);
+		Vector3 pos = new Vector3 ( transform.position.x, yPos, transform.position.z);
 		transform.position = pos;
 	}
 

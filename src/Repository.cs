@@ -33,10 +33,10 @@ public class Repository : MonoBehaviour {
 	/// </summary>
 	void Awake(){
 		guiClass = GameObject.Find ("Canvas").GetComponent<GameGUI>();
-		FirstMethod();
+		SetupScene();
 	}
 
-	void FirstMethod () {
+	void SetupScene () {
 		Singleton<GameManager>.Instance.GameManagerAwake();
 		
 		Singleton<GameManager>.Instance.gameState = GameManager.GameState.menu;
@@ -44,7 +44,7 @@ public class Repository : MonoBehaviour {
 		Singleton<GameManager>.Instance.help = true;
 		
 		// ShowPlayer must come before ShowHelp or PutHelperCollider can run, since both use
-		// playerFoo.
+		// playerInstance.
 		Singleton<GameManager>.Instance.ShowPlayer();
 		Singleton<GameManager>.Instance.ShowPillar();
 		Singleton<GameManager>.Instance.PutBlastObject();

@@ -7,7 +7,7 @@ public class Splash : MonoBehaviour {
 	public Image[] faders;
 
 	private float alpha;
-	private float mascotAlha;
+	private float mascotAlpha;
 	private float speed;
 
 	// Use this for initialization
@@ -36,11 +36,11 @@ public class Splash : MonoBehaviour {
 
 	}
 
-	IEnumerator Fade(int foo)
+	IEnumerator Fade(int mode)
 	{
 		while(true)
 		{
-			if(foo == 0)
+			if(mode == 0)
 			{
 				if(alpha <= 1)
 				{

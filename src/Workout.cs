@@ -40,8 +40,8 @@ public class Workout : MonoBehaviour {
 	void FlyAway()
 	{
 		// This is 20 units per second, so the 6 by 1.5 hop takes about a third of a second.
-		float speed = 20 * Time.deltaTime;
-		transform.position = Vector3.MoveTowards(transform.position, dest, speed);
+		float step = 20 * Time.deltaTime;
+		transform.position = Vector3.MoveTowards(transform.position, dest, step);
 		// Exact equality holds because MoveTowards returns dest itself once within one step.
 		if(transform.position == dest)
 		{
