@@ -18,6 +18,6 @@ public class Blast : MonoBehaviour
 	private void DisableIt()
 	{
 		// Hides the blast object instead of destroying it, so the same object can be shown again.
-		this.transform.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }

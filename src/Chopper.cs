@@ -11,8 +11,7 @@ public class Chopper : MonoBehaviour
 
 	void Awake()
 	{
-		//Double-casting. Casting : this(variable holding the script) -> Component -> AudioSource
-		audioSource = this.GetComponent(typeof(AudioSource)) as AudioSource;
+		audioSource = GetComponent<AudioSource>();
 	}
 
 	void Start()

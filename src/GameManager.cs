@@ -123,7 +123,7 @@ public class GameManager : Singleton<GameManager>{
 	/// </summary>
 	public void GameManagerAwake(){
 		repo = GameObject.Find ("GameStarter").GetComponent<Repository> ();
-		mainCam = repo.mainCamera.transform;
+		mainCam = repo.mainCamera;
 		
 		screenEndPoints = ScreenEdgesWorldCoords();
 		repo.BackgroundWallpaper.gameObject.SetActive (true);
@@ -152,8 +152,8 @@ public class GameManager : Singleton<GameManager>{
 		rightAlert = false;
 		
 		// Branches are sent 5 units beyond either screen edge, clear of the visible area.
-		farAwayR = Singleton<GameManager>.Instance.screenEndPoints.x+5;
-		farAwayL = -Singleton<GameManager>.Instance.screenEndPoints.x-5;
+		farAwayR = screenEndPoints.x+5;
+		farAwayL = -screenEndPoints.x-5;
 		
 		maxMeter = 100;
 		runningMeter = maxMeter/2;
@@ -168,7 +168,7 @@ public class GameManager : Singleton<GameManager>{
 		currentScore = 0;
 		currentLevel = 0;
 
-		player.GetChild(0).transform.gameObject.SetActive(false);
+		player.GetChild(0).gameObject.SetActive(false);
 
 		lastTap = 0;
 		// Taps closer together than 0.07 seconds are ignored by TrackInput.
@@ -191,11 +191,11 @@ public class GameManager : Singleton<GameManager>{
 	public void ShowPlayer(){
 		repo = GameObject.Find ("GameStarter").GetComponent<Repository> ();
 
-		playerInstance = Instantiate(repo.players[0], playerStartPos, Quaternion.identity) as Transform;
+		playerInstance = Instantiate(repo.players[0], playerStartPos, Quaternion.identity);
 		playerInstance.gameObject.AddComponent<Chopper> ();
 
 		playerInstance.localScale = playerStartScale;
-		playerInstance.GetChild(0).transform.gameObject.SetActive(false);
+		playerInstance.GetChild(0).gameObject.SetActive(false);
 
 		//player
 		playerInstance.GetComponent<Chopper>().chopAudio = repo.chopAudioClips[0];
@@ -213,7 +213,7 @@ public class GameManager : Singleton<GameManager>{
 
 	public void PutHelperCollider(){
 		Vector3 colliderStartPos = new Vector3(playerInstance.position.x, playerInstance.position.y + 2, playerInstance.position.z);
-		Transform helperColliderInstance = Instantiate(repo.helperCollider, colliderStartPos, Quaternion.identity) as Transform;
+		Transform helperColliderInstance = Instantiate(repo.helperCollider, colliderStartPos, Quaternion.identity);
 		
 		helperColliderInstance.parent = playerInstance;
 	}
@@ -229,22 +229,22 @@ public class GameManager : Singleton<GameManager>{
 		pillarsSet = pillarSet.transform;
 
 		//Pillar Blocks
-		Transform pillarBlockInstance = Instantiate(repo.pillarBlock, pillarStartPos, Quaternion.identity) as Transform;
+		Transform pillarBlockInstance = Instantiate(repo.pillarBlock, pillarStartPos, Quaternion.identity);
 		pillarBlockInstance.gameObject.AddComponent<Pillar> ();
 
 		pillarBlocks.Add (pillarBlockInstance);
 		pillarBlockInstance.SetParent(pillarSet.transform);
 
 		//Subsequent Blocks
-		Vector3 nextPos = pillarBlockInstance.GetChild(0).transform.position;
+		Vector3 nextPos = pillarBlockInstance.GetChild(0).position;
 		
 		for(int i = 0; i < 11; i++){
-			Transform instance = Instantiate(repo.pillarBlock, nextPos, Quaternion.identity) as Transform;
+			Transform instance = Instantiate(repo.pillarBlock, nextPos, Quaternion.identity);
 			instance.gameObject.AddComponent<Pillar> ();
 
 			pillarBlocks.Add (instance);
 			instance.SetParent(pillarSet.transform);
-			nextPos = instance.GetChild(0).transform.position;
+			nextPos = instance.GetChild(0).position;
 		}
 
 		// lastBlock is 11 for 12 blocks.
@@ -263,7 +263,7 @@ public class GameManager : Singleton<GameManager>{
 				Destroy(helperSpriteTransform.gameObject);
 
 			helpPos = new Vector3 (playerInstance.position.x, playerInstance.position.y-2.2f, playerInstance.position.z);
-			Transform helpSpriteInstance = Instantiate(repo.helperSprite, helpStartPos, Quaternion.identity) as Transform;
+			Transform helpSpriteInstance = Instantiate(repo.helperSprite, helpStartPos, Quaternion.identity);
 			helpSpriteInstance.position = helpPos;
 
 			helperSpriteTransform = helpSpriteInstance;
@@ -279,9 +279,9 @@ public class GameManager : Singleton<GameManager>{
 	public void PutBlastObject(){
 		Vector3 blastStartPos = new Vector3(0, -8, 0);
 
-		blast = Instantiate(repo.BlastObject, blastStartPos, Quaternion.identity) as Transform;
-		blastL = Instantiate(repo.BlastObject, new Vector3(blastStartPos.x-4f, blastStartPos.y, blastStartPos.z), Quaternion.identity) as Transform;
-		blastR = Instantiate(repo.BlastObject, new Vector3(blastStartPos.x+4f, blastStartPos.y, blastStartPos.z), Quaternion.identity) as Transform;
+		blast = Instantiate(repo.BlastObject, blastStartPos, Quaternion.identity);
+		blastL = Instantiate(repo.BlastObject, new Vector3(blastStartPos.x-4f, blastStartPos.y, blastStartPos.z), Quaternion.identity);
+		blastR = Instantiate(repo.BlastObject, new Vector3(blastStartPos.x+4f, blastStartPos.y, blastStartPos.z), Quaternion.identity);
 
 		blast.name = "Center Blast";
 		blastL.name = "Left Blast";
@@ -300,7 +300,7 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	public void PutSwooshObject(){
-		Transform swooshInstance = Instantiate(repo.swoosh, playerStartPos, Quaternion.identity) as Transform;
+		Transform swooshInstance = Instantiate(repo.swoosh, playerStartPos, Quaternion.identity);
 	
 		swoosh = swooshInstance;
 		swooshAnimController = swoosh.GetComponent<Animator>();
@@ -627,7 +627,7 @@ public class GameManager : Singleton<GameManager>{
 		Vector3 spawnPos = new Vector3(xPos, yPos, 0);
 		
 		int branchIteration = Random.Range(0, 3);
-		Transform branch = Instantiate(repo.branches[branchIteration], spawnPos, Quaternion.identity) as Transform;
+		Transform branch = Instantiate(repo.branches[branchIteration], spawnPos, Quaternion.identity);
 		branch.gameObject.AddComponent<Branch> () ;
 		
 		Vector3 dir = Vector3.zero;
@@ -661,13 +661,11 @@ public class GameManager : Singleton<GameManager>{
 	}
 	
 	void LevelMeterActions(){
-		float calculateLevelMeterScale = (float) levelClicksTracker/(float) levelUpDegree;
-		currentlevelMeterScale = calculateLevelMeterScale;
+		currentlevelMeterScale = (float) levelClicksTracker/levelUpDegree;
 	}
 
 	public void ClearExistingBranches(){
 		GameObject[] existingBranches = GameObject.FindGameObjectsWithTag("Branch");
-		int size = existingBranches.Length;
 		foreach(GameObject branch in existingBranches){
 			Destroy(branch);
 		}
@@ -688,7 +686,7 @@ public class GameManager : Singleton<GameManager>{
 				//Animate Character
 				PlayAnimation(playerAnimController, "Death");
 				player.GetComponent<Chopper>().PlayDeath();
-				player.GetChild(0).transform.gameObject.SetActive(true);
+				player.GetChild(0).gameObject.SetActive(true);
 				
 				//Highscore
 				CompareHighScores();
@@ -731,9 +729,9 @@ public class GameManager : Singleton<GameManager>{
 	}
 
 	public void ReplaceCharacter(int index){
-		Destroy(playerInstance.transform.gameObject);
+		Destroy(playerInstance.gameObject);
 
-		playerInstance = Instantiate(repo.players[index], playerStartPos, Quaternion.identity) as Transform;
+		playerInstance = Instantiate(repo.players[index], playerStartPos, Quaternion.identity);
 
 		playerInstance.gameObject.AddComponent<Chopper> ();
 
@@ -742,7 +740,7 @@ public class GameManager : Singleton<GameManager>{
 		playerInstance.GetComponent<Chopper>().deathAudio = repo.deathAudioClips[index];
 		playerInstance.GetComponent<Chopper>().hitAudio = repo.hitAudioClip;
 
-		playerInstance.GetChild(0).transform.gameObject.SetActive(false);
+		playerInstance.GetChild(0).gameObject.SetActive(false);
 		playerInstance.localScale = new Vector3(-1, 1, 1);
 
 		ShowHelp();
@@ -772,9 +770,9 @@ public class GameManager : Singleton<GameManager>{
 
 		if (charactersLock[cIndex]) {
 			Vector3 lockIconStartPos = new Vector3(playerInstance.position.x+1, playerInstance.position.y+1.5f, playerInstance.position.z);
-			Transform lockIconInstance = Instantiate(repo.lockIcon, lockIconStartPos, Quaternion.identity) as Transform;
+			Transform lockIconInstance = Instantiate(repo.lockIcon, lockIconStartPos, Quaternion.identity);
 
-			lockIconInstance.parent = playerInstance.transform;
+			lockIconInstance.parent = playerInstance;
 			canPlay = false;
 		} else if (!charactersLock[cIndex]) {
 			canPlay = true;
@@ -787,13 +785,12 @@ public class GameManager : Singleton<GameManager>{
 	/// </summary>
 	public void AssignPlayerBeforePlay(){
 		player = playerInstance;
-		playerAnimController = null;
 		playerAnimController = playerInstance.GetComponent<Animator>();
 	}
 
 	public void CheckUnlockables(){
 		// The second character stays locked until the high score reaches 500.
-		charactersLock[0] = highScore < 500? true: false;
+		charactersLock[0] = highScore < 500;
 
 		if (charactersLock [0]) {
 			unlockCuePlays = 0;

@@ -30,7 +30,7 @@ public class HelperScript : MonoBehaviour {
 		}
 		
 		if (stickToPlayer && Singleton<GameManager>.Instance.help) {
-			Vector3 handleHelperPos = new Vector3 (Singleton<GameManager>.Instance.Player.transform.position.x, Singleton<GameManager>.Instance.Player.transform.position.y-2.2f, Singleton<GameManager>.Instance.Player.transform.position.z);
+			Vector3 handleHelperPos = new Vector3 (Singleton<GameManager>.Instance.Player.position.x, Singleton<GameManager>.Instance.Player.position.y-2.2f, Singleton<GameManager>.Instance.Player.position.z);
 			if (Singleton<GameManager>.Instance.helperSpriteTransform) {
 				Singleton<GameManager>.Instance.helperSpriteTransform.position = handleHelperPos;
 			}
