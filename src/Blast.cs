@@ -13,7 +13,7 @@ public class Blast : MonoBehaviour
 	}
 
 	/// <summary>
-	/// No shown code calls this.
+	/// Sent by the end of the blast animation.
 	/// </summary>
 	private void DisableIt()
 	{

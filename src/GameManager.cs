@@ -741,7 +741,7 @@ public class GameManager : Singleton<GameManager>{
 		playerInstance.GetComponent<Chopper>().hitAudio = repo.hitAudioClip;
 
 		playerInstance.GetChild(0).gameObject.SetActive(false);
-		playerInstance.localScale = new Vector3(-1, 1, 1);
+		playerInstance.localScale = playerStartScale;
 
 		ShowHelp();
 		if(help){
